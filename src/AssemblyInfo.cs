@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly: AssemblyVersion("33.4.1.0")]
