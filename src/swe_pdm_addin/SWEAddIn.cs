@@ -24,6 +24,7 @@ namespace swe_pdm_addin
         public static List<EwRibbonControlX> buttonControlList = new List<EwRibbonControlX>();
         public static List<String> buttonControlNames = new List<String>();
         private const string ADD_IN_REGISTRY_PATH = @"SOFTWARE\SolidWorks\SolidWorks Electrical\Addins\";
+        private ISweApplicationProxy _sweConnection;
         private IEpdmConnectionManager _swpdmConnection;
         private EwRibbonTabX connectorTab;
         private EwRibbonGroupX filesGroup;
@@ -278,6 +279,21 @@ namespace swe_pdm_addin
         #endregion
 
         #region IEwAddIn members
+
+        public bool connectToEwApi(EwApplicationX ewApplication)
+        {
+            logger.Debug("SWE- SWPDM Connector AddIn started");
+            _sweConnection = new SweApplicationProxy(ewApplication);
+            _swpdmConnection = new EpdmConnectionManager(null, 0, null);
+
+            DisableNativePDMIntegration();
+            CreateRibbon();
+            RegisterCommands();
+            ewApplication.ProjectOpened += OpenProjectHandler;
+            ewApplication.ProjectSetActive += SetActiveProjectHandler;
+
+            return true;
+        }
 
         public bool disconnectFromEwApi()
         {

@@ -20,6 +20,7 @@ namespace swe_pdm_addin.Commands
         public const bool isPreventDuplicateCommands = true;
         public static bool isInsideCommandExecution = false;
         private string[] parameters;
+        protected ISweApplicationProxy sweConnection;
         protected IEpdmConnectionManager swpdmConnection;
         protected ILog logger;
 
