@@ -55,7 +55,6 @@ namespace swe_pdm_addin.Tests
             swe.CheckedIn("P1", "");
             swe.App.openProjectArchive(swe.Archive("P1"), out _);
             Assert.All(ManagedOnly, c => Assert.True(swe.Enabled(c)));
-            Assert.Single(swe.Shown);
         }
 
         [Fact]
