@@ -76,6 +76,7 @@ namespace swe_pdm_addin.Tests
         {
             swe.CheckedIn("P1", "first");
             swe.App.openProject("P2", "");
+            File.WriteAllText(swe.Archive("P1"), "lost");
             swe.Run("PdmConnectorCommandOpen " + swe.Archive("P1"));
             Assert.Equal("P1: first", $"{swe.Project.Name}: {swe.Project.Content}");
             Assert.True(swe.Enabled("PdmConnectorCommandCheckout"));
