@@ -10,6 +10,7 @@ namespace epdmconnector.Swe
     public class SweDesignModel
     {
         private readonly string fileName;
+        private PdmVault vault;
 
         public SweDesignModel(int projectId, string fileName, ISweApplicationProxy sweConnection)
         {
@@ -26,19 +27,18 @@ namespace epdmconnector.Swe
         // The archive's vault ID, 0 when it is not in the vault or no vault is set
         public int EpdmFileId => Vault?.GetFile(FileName)?.ID ?? 0;
 
-        // The user's vault, never asked for here
-        private PdmVault Vault
+        // The user's vault, never asked for here; kept once one is set
+        private PdmVault Vault => vault ?? (vault = UserVault());
+
+        private static PdmVault UserVault()
         {
-            get
+            try
             {
-                try
-                {
-                    return new EpdmConnectionManager(UserConfigManager.GetVault(false, null), 0, null).Vault;
-                }
-                catch (IntegrationException)
-                {
-                    return null;
-                }
+                return new EpdmConnectionManager(UserConfigManager.GetVault(false, null), 0, null).Vault;
+            }
+            catch (IntegrationException)
+            {
+                return null;
             }
         }
     }

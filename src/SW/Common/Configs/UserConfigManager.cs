@@ -10,17 +10,17 @@ namespace SW.Common.Configs
     public static class UserConfigManager
     {
         private static string ConfigFolder => Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+        private static string ConfigFile => Path.Combine(ConfigFolder, "swpdm.config");
 
         public static void SaveUserConfig(string vault)
         {
             Directory.CreateDirectory(ConfigFolder);
-            File.WriteAllText(Path.Combine(ConfigFolder, "swpdm.config"), vault);
+            File.WriteAllText(ConfigFile, vault);
         }
 
         public static string GetVault(bool ask, List<string> vaults)
         {
-            string configFile = Path.Combine(ConfigFolder, "swpdm.config");
-            string vault = File.Exists(configFile) ? File.ReadAllText(configFile).Trim() : "";
+            string vault = File.Exists(ConfigFile) ? File.ReadAllText(ConfigFile).Trim() : "";
             if (vault == "" && ask)
             {
                 vault = AskVault(vaults, "");
