@@ -1,5 +1,6 @@
 using System.IO;
 using PdmStub;
+using swpdmcommands;
 using Xunit;
 
 namespace swe_pdm_addin.Tests
@@ -66,6 +67,8 @@ namespace swe_pdm_addin.Tests
             File.WriteAllText(file.LocalPath, "lost");
             swe.Run("PdmConnectorGetLatestVersion");
             Assert.Equal("second", swe.Project.Content);
+            swe.Run(() => new GetVersionModule().Run(new string[0]), "1");
+            Assert.Equal("first", swe.Project.Content);
 
             swe.Run("PdmConnectorCommandCheckout");
             Assert.Contains("is checked out by", swe.Run("PdmConnectorGetVersion", "1"));

@@ -54,7 +54,10 @@ namespace swe_pdm_addin.Tests
 
         // Runs an SWE command line; each dialog takes the next answer (null or none left: Cancel) and Shown gets its
         // text, or its first text and items. Returns what the command logged.
-        public string Run(string line, params string[] answers)
+        public string Run(string line, params string[] answers) => Run(() => App.CommandManager.runCommandLine(line), answers);
+
+        // Runs a job in the same way, e.g. a module called with its own arguments
+        public string Run(Action job, params string[] answers)
         {
             var queue = new Queue<string>(answers);
             var handled = new HashSet<Form>();
@@ -76,7 +79,7 @@ namespace swe_pdm_addin.Tests
             string log = Path.Combine(Path.GetTempPath(), "swpdm.log");
             long start = File.Exists(log) ? new FileInfo(log).Length : 0;
             Application.Idle += answer;
-            App.CommandManager.runCommandLine(line);
+            job();
             Application.Idle -= answer;
             using (var reader = new StreamReader(log))
             {

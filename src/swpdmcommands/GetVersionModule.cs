@@ -12,7 +12,7 @@ namespace swpdmcommands
         {
             PdmFile file = GetManagedFile();
             int version = file.Version;
-            if (args == null)
+            if (args == null || args.Length == 0)
             {
                 string answer = ChoiceDialog.Ask("Get version", Enumerable.Range(1, file.Version).Select(v => v.ToString()), version.ToString());
                 if (answer == null)
