@@ -258,7 +258,7 @@ namespace swe_pdm_addin
                 if (t.IsSubclassOf(typeof(SWECommandBase)))
                 {
                     // Create the command instance..
-                    EwCommandX commandObj = Activator.CreateInstance((t), new object[] { _sweConnection, _swpdmConnection }) as EwCommandX;
+                    EwCommandX commandObj = Activator.CreateInstance(t, new object[] { _sweConnection, _swpdmConnection }) as EwCommandX;
 
                     if (commandObj != null)
                     {
@@ -319,7 +319,7 @@ namespace swe_pdm_addin
                 if (t.IsSubclassOf(typeof(SWECommandBase)))
                 {
                     // Create the command instance..
-                    EwCommandX commandObj = Activator.CreateInstance((t), new object[] { _sweConnection, _swpdmConnection }) as EwCommandX;
+                    EwCommandX commandObj = Activator.CreateInstance(t, new object[] { _sweConnection, _swpdmConnection }) as EwCommandX;
 
                     if (commandObj != null)
                     {
@@ -366,7 +366,7 @@ namespace swe_pdm_addin
 
                 RegistryKey rk2 = Registry.CurrentUser;
                 RegistryKey RK_Key2 = rk2.CreateSubKey(adddin_path);
-                RK_Key2.SetValue("StartUp", Convert.ToInt32(1), RegistryValueKind.DWord); // Visible in the SE Add-in manager (Tools>AddIn)
+                RK_Key2.SetValue("StartUp", 1, RegistryValueKind.DWord); // Visible in the SE Add-in manager (Tools>AddIn)
             }
             catch (NullReferenceException nre)
             {

@@ -67,8 +67,7 @@ namespace swe_pdm_addin.Commands
                 {
                     return parameters;
                 }
-                var paramlist = commandManager.getParameterList(out ewResult);
-                parameters = (string[])paramlist;
+                parameters = (string[])commandManager.getParameterList(out ewResult);
             }
 
             return parameters;
@@ -89,7 +88,7 @@ namespace swe_pdm_addin.Commands
             {
                 if (isInsideCommandExecution)
                 {
-                    logger.Info($"Another command is already running. Cannot execute command now");
+                    logger.Info("Another command is already running. Cannot execute command now");
                     ewResult = EwErrorCode.EW_OPERATION_CANCELED;
                     return ewResult;
                 }

@@ -45,8 +45,7 @@ namespace swe_pdm_addin.Commands
             catch (IntegrationException)
             {
             }
-            var vaultChosenIndex = UserConfigManager.AskVault(vaultList, vaultName);
-            return vaultChosenIndex.ToString();
+            return UserConfigManager.AskVault(vaultList, vaultName);
         }
     }
 }
