@@ -195,12 +195,12 @@ namespace swe_pdm_addin
             AddButtonToSWERibbon(adminGroup, "PdmConnectorCommandSelectVault", "sweBtnSelectVault", "sweBtnSelectVaultHint", "vault");
         }
 
-        private static void AddButtonToSWERibbon(EwRibbonGroupX filesGroup, string commandName, string resCaption, string resTooltip, string icoFileName)
+        private static void AddButtonToSWERibbon(EwRibbonGroupX ribbonGroup, string commandName, string resCaption, string resTooltip, string icoFileName)
         {
             string currentDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             EwErrorCode ewResult;
-            EwRibbonControlX ribbonControl = filesGroup.addControl(EwRibbonControlType.kControlButton, commandName, out ewResult);
+            EwRibbonControlX ribbonControl = ribbonGroup.addControl(EwRibbonControlType.kControlButton, commandName, out ewResult);
             SweHelper.CheckSWEError(ewResult, $"Add Button {commandName}");
 
             buttonControlList.Add(ribbonControl);
@@ -357,15 +357,15 @@ namespace swe_pdm_addin
                 RegistryKey rk1 = Registry.LocalMachine;
 
                 /////// Register the key 
-                string adddin_path = ADD_IN_REGISTRY_PATH + t.GUID.ToString("B");                
-                RegistryKey RK_Key = rk1.CreateSubKey(adddin_path);
+                string addInPath = ADD_IN_REGISTRY_PATH + t.GUID.ToString("B");                
+                RegistryKey RK_Key = rk1.CreateSubKey(addInPath);
                 RK_Key.SetValue(null, 0);
                 RK_Key.SetValue("Description", "SOLIDWORKS PDM integration add-in");
                 RK_Key.SetValue("Title", "SOLIDWORKS PDM integration");
                 RK_Key.SetValue("Path", Assembly.GetExecutingAssembly().Location);
 
                 RegistryKey rk2 = Registry.CurrentUser;
-                RegistryKey RK_Key2 = rk2.CreateSubKey(adddin_path);
+                RegistryKey RK_Key2 = rk2.CreateSubKey(addInPath);
                 RK_Key2.SetValue("StartUp", 1, RegistryValueKind.DWord); // Visible in the SE Add-in manager (Tools>AddIn)
             }
             catch (NullReferenceException nre)
@@ -387,10 +387,10 @@ namespace swe_pdm_addin
             {
                 RegistryKey RKey1 = Registry.LocalMachine;
                 RegistryKey RKey2 = Registry.CurrentUser;
-                String adddin_path = ADD_IN_REGISTRY_PATH + t.GUID.ToString("B");
+                String addInPath = ADD_IN_REGISTRY_PATH + t.GUID.ToString("B");
 
-                RKey1.DeleteSubKey(adddin_path);
-                RKey2.DeleteSubKey(adddin_path);
+                RKey1.DeleteSubKey(addInPath);
+                RKey2.DeleteSubKey(addInPath);
             }
             catch (NullReferenceException nre)
             {

@@ -20,7 +20,7 @@ namespace swe_pdm_addin.Commands
             return "PdmConnectorCommandSelectVault";
         }
 
-        public override void RunCommand(CommandContext commandContextX)
+        public override void RunCommand(CommandContext commandContext)
         {
             if (swpdmConnection == null)
             {
